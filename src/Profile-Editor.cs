@@ -58,7 +58,7 @@ namespace XDOP.schemas_galdevia_org.service
         }
         
         /// <summary>
-        /// Matches on the type prefix only: the caller's version suffix is dropped, so
+        /// Matches on the type without its version: the caller's version suffix is dropped, so
         /// "...TreadmillProfileEditor:5" still matches a version 1 service. An empty string or one
         /// without a colon returns false instead of throwing.
         /// </summary>
@@ -78,9 +78,7 @@ namespace XDOP.schemas_galdevia_org.service
             {
                 string serviceTypeNoVersion;
                 serviceTypeNoVersion = serviceType.Substring(0, lastIndexToken);
-                // StartsWith also accepts longer type names that share the prefix, and uses
-                // culture-sensitive comparison.
-                return MyService.ServiceTypeIdentifier.StartsWith(serviceTypeNoVersion);
+                return MyService.ServiceTypeIdentifier.Substring(0, MyService.ServiceTypeIdentifier.LastIndexOf(":")).Equals(serviceTypeNoVersion);
             }
         }
         

@@ -37,6 +37,7 @@ public class TreadmillProfileEditorTests
         Assert.True(editor.IsServiceOfType(Type + "5"));
         Assert.False(editor.IsServiceOfType(""));
         Assert.False(editor.IsServiceOfType("TreadmillProfileEditor"));
+        Assert.False(editor.IsServiceOfType("urn:schemas-galdevia-org:service:Treadmill:1"));
     }
 
     [Fact]
