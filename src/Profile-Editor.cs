@@ -203,7 +203,7 @@ namespace XDOP.schemas_galdevia_org.service
             Dictionary<string, object> out_args = new Dictionary<string, object>();
             in_args.Add("profileType", profileType);
             in_args.Add("number", number);
-            object action_return = MyService.InvokeAction("GetProfileHeader", in_args, ref out_args);
+            MyService.InvokeAction("GetProfileHeader", in_args, ref out_args);
             // A missing out argument aborts the call before later ones are assigned, so ref
             // parameters set earlier keep their new values while the rest keep the caller's.
             if ((out_args.ContainsKey("steps") == false))
@@ -241,7 +241,7 @@ namespace XDOP.schemas_galdevia_org.service
             in_args.Add("number", number);
             in_args.Add("step", step);
             // The action's return value is not used; results arrive only through out_args.
-            object action_return = MyService.InvokeAction("ReadProfileStep", in_args, ref out_args);
+            MyService.InvokeAction("ReadProfileStep", in_args, ref out_args);
             if ((out_args.ContainsKey("intervalType") == false))
             {
                 throw new System.Exception("An out argument couldn\'t be mapped, action was: ReadProfileStep, Argument: intervalType");
@@ -285,7 +285,7 @@ namespace XDOP.schemas_galdevia_org.service
             in_args.Add("speed", speed);
             in_args.Add("accelIndex", accelIndex);
             in_args.Add("grade", grade);
-            object action_return = MyService.InvokeAction("WriteUserProfileStep", in_args, ref out_args);
+            MyService.InvokeAction("WriteUserProfileStep", in_args, ref out_args);
         }
     }
 }
