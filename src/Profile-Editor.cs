@@ -155,7 +155,7 @@ namespace XDOP.schemas_galdevia_org.service
                 throw new XDOPAPIException(1062);
             }
             // The text after the last colon must parse as an integer major version; a type string
-            // with no colon makes Substring throw here, and the identifier in line 135 is read the
+            // with no colon makes Substring throw here, and the identifier in IsServiceOfType is read the
             // same way.
             if ((int.TryParse(service.ServiceTypeIdentifier.Substring((service.ServiceTypeIdentifier.LastIndexOf(":") + 1)), out actualMajorVersion) == false))
             {
